@@ -1,0 +1,367 @@
+using UnityEngine;
+
+/// <summary>
+/// Sizes and places the touch controls from 1024x768 design values and handles undo (restart) and
+/// exit touches.
+/// </summary>
+[System.Serializable]
+public class mobileControls : MonoBehaviour
+{
+    public GameObject bracke;
+    public GameObject throttle;
+    public GameObject left;
+    public GameObject right;
+    public GameObject undo;
+    public GameObject ollie;
+    public GameObject exit;
+    float exitX;
+    float exitY;
+    float aspectX;
+    float aspectY;
+    int standardWidthSizeBrackeAndThrottle = 110;
+    int standardHeightSizeThrottle = 120;
+    int standardHeightSizeBracke = 120;
+    int standardUndoSize = 95;
+    float standardUndoYPos = 670.9f;
+    float standardUndoXPos = 908.6f;
+    int standardUpArrowYPos = 150;
+    int standardUpArrowXPos = 90;
+    float standardxPosBracke = 878.6f;
+    float standardxPosThrottle = 878.6f;
+    int standardyPosBracke = 150;
+    int standardyPosThrottle = 20;
+    int standardSizeArrows = 120;
+    int standardxPosLeftArrows = 15;
+    int standardxPosRightArrows = 170;
+    int standardyPosArrows = 22;
+    int ratioXsize;
+    int ratioYsize;
+    int ratioYsizeBrake;
+    int ratioYposBrake;
+    int rationXposThrottle;
+    int rationXposBracke;
+    int ratioSizeArrows;
+    int rationYPosArrows;
+    int rationXPosLeftArrow;
+    int rationXPosRightArrow;
+    int ratioYPositionUpArrow;
+    int ratioXPositionUpArrow;
+    int ratioYPosThrottle;
+    int ratioUndoSize;
+    int ratioUndoYPos;
+    int ratioUndoXPos;
+
+	public mobileControls()
+    {
+        standardWidthSizeBrackeAndThrottle = 110;
+        standardHeightSizeThrottle = 120;
+        standardHeightSizeBracke = 120;
+        standardUndoSize = 95;
+        standardUndoYPos = 670.9f;
+        standardUndoXPos = 908.6f;
+        standardUpArrowYPos = 150;
+        standardUpArrowXPos = 90;
+        standardxPosBracke = 878.6f;
+        standardxPosThrottle = 878.6f;
+        standardyPosBracke = 150;
+        standardyPosThrottle = 20;
+        standardSizeArrows = 120;
+        standardxPosLeftArrows = 15;
+        standardxPosRightArrows = 170;
+        standardyPosArrows = 22;
+    }
+
+	/// <summary>
+	/// Every control reference must be set before this runs, or SetActive on a null reference
+	/// throws.
+	/// </summary>
+	public void disable()
+    {
+        bracke.SetActive(false);
+        throttle.SetActive(false);
+        left.SetActive(false);
+        right.SetActive(false);
+        undo.SetActive(false);
+        ollie.SetActive(false);
+        exit.SetActive(false);
+    }
+
+	/// <summary>
+	/// Controls are found by scene object name, so renaming "brake", "esc" and the others breaks
+	/// every step below.
+	/// </summary>
+	public void Start()
+    {
+        aspectX = (Screen.width / 1024f);
+        aspectY = (Screen.height / 768f);
+        bracke = GameObject.Find("brake");
+        throttle = GameObject.Find("throttle");
+        left = GameObject.Find("left");
+        right = GameObject.Find("right");
+        undo = GameObject.Find("undo");
+        ollie = GameObject.Find("ollie");
+        exit = GameObject.Find("esc");
+        // Each design value is scaled as screen size * value / design size in integer math; arrows
+        // of 120 on a 1280 px width become 150.
+        ratioSizeArrows = Screen.width*standardSizeArrows/1024;
+        rationYPosArrows = Screen.height*standardyPosArrows/768;
+        ratioYposBrake = Screen.height*standardyPosBracke/768;
+        ratioYPositionUpArrow = Screen.height*standardUpArrowYPos/768;
+        ratioXPositionUpArrow = Screen.width*standardUpArrowXPos/1024;
+        // Throttle Y divides the height by 1024, not 768, so at 768 px height 20 becomes 15
+        // instead of 20.
+        ratioYPosThrottle = Screen.height*standardyPosThrottle/1024;
+        // Undo size scales with height only, so the button stays square even when width and height
+        // ratios differ.
+        ratioUndoSize = Screen.height*standardUndoSize/768;
+        ratioXsize = Screen.width*standardWidthSizeBrackeAndThrottle/1024;
+        ratioYsize = Screen.height*standardHeightSizeThrottle/768;
+        ratioYsizeBrake = Screen.height*standardHeightSizeBracke/768;
+        rationXposThrottle = (int)(Screen.width*standardxPosThrottle/1024);
+        rationXposBracke = (int)(Screen.width*standardxPosBracke/1024);
+        rationXPosLeftArrow = Screen.width*standardxPosLeftArrows/1024;
+        rationXPosRightArrow = Screen.width*standardxPosRightArrows/1024;
+        {
+            int value = ratioXsize;
+            Rect inset = ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.width = ((float)value);
+            ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioYsize;
+            Rect inset = ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.height = ((float)value);
+            ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioYPosThrottle;
+            Rect inset = ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.y = ((float)value);
+            ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioXsize;
+            Rect inset = ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.width = ((float)value);
+            ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioYsizeBrake;
+            Rect inset = ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.height = ((float)value);
+            ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = rationXposThrottle;
+            Rect inset = ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.x = ((float)value);
+            ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = rationXposBracke;
+            Rect inset = ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.x = ((float)value);
+            ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioYposBrake;
+            Rect inset = ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.y = ((float)value);
+            ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioSizeArrows;
+            Rect inset = ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.width = ((float)value);
+            ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioSizeArrows;
+            Rect inset = ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.height = ((float)value);
+            ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioXPositionUpArrow;
+            Rect inset = ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.x = ((float)value);
+            ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioYPositionUpArrow;
+            Rect inset = ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.y = ((float)value);
+            ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioSizeArrows;
+            Rect inset = ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.width = ((float)value);
+            ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioSizeArrows;
+            Rect inset = ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.height = ((float)value);
+            ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioSizeArrows;
+            Rect inset = ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.width = ((float)value);
+            ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioSizeArrows;
+            Rect inset = ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.height = ((float)value);
+            ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = rationXPosLeftArrow;
+            Rect inset = ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.x = ((float)value);
+            ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = rationXPosRightArrow;
+            Rect inset = ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.x = ((float)value);
+            ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = rationYPosArrows;
+            Rect inset = ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.y = ((float)value);
+            ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = rationYPosArrows;
+            Rect inset = ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.y = ((float)value);
+            ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioUndoSize;
+            Rect inset = ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.height = ((float)value);
+            ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioUndoSize;
+            Rect inset = ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.width = ((float)value);
+            ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        // At 768 px height 670.9 becomes 670; the cast truncates the fraction.
+        ratioUndoYPos = (int)(Screen.height*standardUndoYPos/768);
+        ratioUndoXPos = (int)(Screen.width*standardUndoXPos/1024);
+        {
+            int value = ratioUndoXPos;
+            Rect inset = ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.x = ((float)value);
+            ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioUndoYPos;
+            Rect inset = ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.y = ((float)value);
+            ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            // The exit button shares the undo X position and size, sitting at the same spot.
+            int value = ratioUndoXPos;
+            Rect inset = ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.x = ((float)value);
+            ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        float exitPosY;
+        // Kept as a float, so unlike undo Y the fraction is not truncated.
+        exitPosY = (Screen.height*670.9f/768);
+        {
+            float value = exitPosY;
+            Rect inset = ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.y = ((float)value);
+            ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioUndoSize;
+            Rect inset = ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.height = ((float)value);
+            ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            int value = ratioUndoSize;
+            Rect inset = ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.width = ((float)value);
+            ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        ((GUITexture)exit.GetComponent(typeof(GUITexture))).enabled = false;
+        {
+            int value = Screen.width/2;
+            Vector2 offset = ((GUIText)exit.GetComponent(typeof(GUIText))).pixelOffset;
+            offset.x = ((float)value);
+            ((GUIText)exit.GetComponent(typeof(GUIText))).pixelOffset = offset;
+        }
+        float arrowsY;
+        // Read after the left arrow inset was set above, so this uses the scaled Y; moving this
+        // earlier would take the authored value.
+        arrowsY = ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset.y;
+        {
+            float value = arrowsY;
+            Vector2 offset = ((GUIText)exit.GetComponent(typeof(GUIText))).pixelOffset;
+            offset.y = ((float)value);
+            ((GUIText)exit.GetComponent(typeof(GUIText))).pixelOffset = offset;
+        }
+    }
+
+	public void Update()
+    {
+        // Once the level is won, everything is hidden every frame and no input is handled.
+        if (LevelChange.levelEnd)
+        {
+            ((GUIText)exit.GetComponent(typeof(GUIText))).enabled = false;
+            ((GUITexture)undo.GetComponent(typeof(GUITexture))).enabled = false;
+            disable();
+            return;
+        }
+        // A crash hides the controls only when the finish trigger has not fired.
+        if (Motorcycle_ControllerJS.crashed && !BodyTriggerJS.finish)
+        {
+            undo.active = false;
+            disable();
+        }
+        // The mouse path covers editor and desktop testing; touches are only checked when this
+        // click did not restart.
+        if (undo.active && Input.GetMouseButtonUp(0) && ((GUITexture)undo.GetComponent(typeof(GUITexture))).HitTest(Input.mousePosition))
+        {
+            undo.active = false;
+            Application.LoadLevel(Application.loadedLevel);
+        }
+        else
+        {
+            foreach (Touch touch in Input.touches)
+            {
+                // Acting on touch end means a press only counts when the finger lifts.
+                if (touch.phase == TouchPhase.Ended)
+                {
+                    if (undo.active && ((GUITexture)undo.GetComponent(typeof(GUITexture))).HitTest(touch.position))
+                    {
+                        undo.active = false;
+                        Application.LoadLevel(Application.loadedLevel);
+                        // Stops after the restart so later touches in the same frame do not also
+                        // start a scene load.
+                        break;
+                    }
+                    // Exit tests the text hit area, since its texture is disabled in Start; scene
+                    // 0 is loaded after hiding the in-game menu.
+                    if (((GUIText)exit.GetComponent(typeof(GUIText))).HitTest(touch.position))
+                    {
+                        inGameMenuButton.hide();
+                        Application.LoadLevel(0);
+                    }
+                }
+            }
+        }
+    }
+}
