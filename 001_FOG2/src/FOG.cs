@@ -483,7 +483,7 @@ public class FOG : MonoBehaviour
 					scores[i] = new FOGScore();
 					scores[i].rank  = score["rank"].n;
 					scores[i].score = double.Parse(score["score"].str);
-					scores[i].userName = score["u_username"].ToString();
+					scores[i].userName = score["u_username"].str;
 					scores[i].time = double.Parse(score["timestamp"].str);
 					scores[i].userId = double.Parse(score["u_uid"].str);
 				}
@@ -1041,7 +1041,7 @@ public class FOG : MonoBehaviour
 	
 	public void Logout()
 	{
-		user = null;
+		user = new FOGUser();
 		RemoveUser();
 	}
 
@@ -1067,7 +1067,7 @@ public class FOG : MonoBehaviour
 		{
 			//Iterate through the variables
 			string[] split_keyvalue = split_up.Replace("?", "").Split('=');
-			if (split_keyvalue[0] == "userid")
+			if (split_keyvalue[0] == "userId")
 			{
 				return System.Int32.Parse(split_keyvalue[1]);
 			}
@@ -1090,6 +1090,11 @@ public class FOG : MonoBehaviour
 			user.userId = userIdUsingSrcValue;
 			return;
 			
+		}
+		
+		if (PlayerPrefs.HasKey("userId"))
+		{
+			user.userId = double.Parse(PlayerPrefs.GetString("userId"));
 		}
 		
 	}

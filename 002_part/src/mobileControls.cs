@@ -108,9 +108,7 @@ public class mobileControls : MonoBehaviour
         ratioYposBrake = Screen.height*standardyPosBracke/768;
         ratioYPositionUpArrow = Screen.height*standardUpArrowYPos/768;
         ratioXPositionUpArrow = Screen.width*standardUpArrowXPos/1024;
-        // Throttle Y divides the height by 1024, not 768, so at 768 px height 20 becomes 15
-        // instead of 20.
-        ratioYPosThrottle = Screen.height*standardyPosThrottle/1024;
+        ratioYPosThrottle = Screen.height*standardyPosThrottle/768;
         // Undo size scales with height only, so the button stays square even when width and height
         // ratios differ.
         ratioUndoSize = Screen.height*standardUndoSize/768;

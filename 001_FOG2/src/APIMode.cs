@@ -1,0 +1,8 @@
+public enum APIMode
+{
+	Sandbox,
+	Alpha,
+	Beta,
+	Dev,
+	Live
+}
