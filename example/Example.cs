@@ -58,7 +58,7 @@ public static class Example
 
 	static void Command(string[] words)
 	{
-		Func<int, float> number = i => float.Parse(words[i]);
+		Func<int, float> number = i => float.Parse(words[i], System.Globalization.CultureInfo.InvariantCulture);
 		switch (words.Length == 0 ? "" : words[0])
 		{
 			case "tap":

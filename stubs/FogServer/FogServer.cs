@@ -8,6 +8,7 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 public class FogServer
@@ -68,7 +69,7 @@ public class FogServer
 		{
 			string id = (keys.Count + 1).ToString();
 			keys[id] = new string(Enumerable.Range(0, 32).Select(i => "abcdefghijklmnopqrstuvwxyz0123456789"[random.Next(36)]).ToArray());
-			return Encoding.UTF8.GetBytes(Convert.ToBase64String(Encoding.UTF8.GetBytes(new JObject { { "id", int.Parse(id) }, { "key", keys[id] } }.ToString())));
+			return Encoding.UTF8.GetBytes(Convert.ToBase64String(Encoding.UTF8.GetBytes(new JObject { { "id", int.Parse(id) }, { "key", keys[id] } }.ToString(Formatting.None))));
 		}
 		if (path == "/api/3/user/avatar/")
 			return File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "avatar.png"));
@@ -81,12 +82,12 @@ public class FogServer
 		{
 			answer = Refuse(path, e.Message);
 		}
-		return Encoding.UTF8.GetBytes(answer.ToString(Newtonsoft.Json.Formatting.None));
+		return Encoding.UTF8.GetBytes(answer.ToString(Formatting.None));
 	}
 
 	JObject Answer(string path, Dictionary<string, string> form, string id)
 	{
-		JObject user = users.Children<JObject>().FirstOrDefault(u => (string)u["uid"] == id);
+		JObject user = User("uid", id);
 		if (path == "/api/3/user/view")
 			return user == null ? Refuse(path, "no such user") : Message(new JObject {
 				{ "uid", (string)user["uid"] }, { "username", user["username"] }, { "xp", (string)user["xp"] },
@@ -108,7 +109,7 @@ public class FogServer
 			return Refuse(path, "wrong checksum");
 		if (path == "/api/3/auth/login")
 		{
-			user = users.Children<JObject>().FirstOrDefault(u => (string)u["username"] == (string)data["username"]);
+			user = User("username", (string)data["username"]);
 			if (user == null || (string)user["password"] != (string)data["password"])
 				return Refuse(path, "wrong username or password");
 			return Message(new JObject { { "u_uid", (string)user["uid"] }, { "u_admin", 0 } });
@@ -122,7 +123,7 @@ public class FogServer
 		if (!form.TryGetValue("token", out token) || token == "")
 			return Refuse(path, "not logged in");
 		string uid = (string)JObject.Parse(Decrypt(token, key))["u_uid"];
-		user = users.Children<JObject>().FirstOrDefault(u => (string)u["uid"] == uid);
+		user = User("uid", uid);
 		if (user == null)
 			return Refuse(path, "not logged in");
 		string slot = game + "/" + uid;
@@ -156,6 +157,8 @@ public class FogServer
 		}
 		return Refuse(path, "unknown call");
 	}
+
+	JObject User(string field, string value) { return users.Children<JObject>().FirstOrDefault(u => (string)u[field] == value); }
 
 	static JObject Message(JToken message) { return new JObject { { "message", message } }; }
 
