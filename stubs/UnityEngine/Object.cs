@@ -52,7 +52,7 @@ namespace UnityEngine
 			bool was = activeInHierarchy;
 			activeSelf = value;
 			if (!was && activeInHierarchy)
-				foreach (MonoBehaviour b in Engine.Behaviours().Where(b => b.awoken && b.enabled && b.transform.IsIn(transform)))
+				foreach (MonoBehaviour b in Engine.Behaviours().Where(b => b.awoken && b.enabled && b.gameObject.activeInHierarchy && b.transform.IsIn(transform)))
 					Engine.Call(b, "OnEnable");
 		}
 
