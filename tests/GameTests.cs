@@ -30,10 +30,12 @@ public class GameTests : GameTest
 		Frames(49);
 		Motorcycle_ControllerJS bike = Find<Motorcycle_ControllerJS>("Motorcycle");
 		Assert.Equal(1, Motorcycle_ControllerJS.yourTime, 3);
+		Assert.Equal("01.00", TimeText.text.text);
 		Touch("Finish");
 		float time = Motorcycle_ControllerJS.yourTime;
 		Frames(10);
 		Assert.Equal(time, Motorcycle_ControllerJS.yourTime);
+		Assert.Equal(time.ToString("00.00", System.Globalization.CultureInfo.InvariantCulture), TimeText.text.text);
 		Assert.True(BodyTriggerJS.finish);
 		Assert.False(bike.doControl);
 

@@ -23,6 +23,10 @@ public class Motorcycle_ControllerJS : MonoBehaviour
 		if (crashed || BodyTriggerJS.finish)
 			doControl = false;
 		if (doControl)
+		{
 			yourTime += Time.deltaTime;
+			if (TimeText.text)
+				TimeText.text.text = yourTime.ToString("00.00", System.Globalization.CultureInfo.InvariantCulture);
+		}
 	}
 }
