@@ -52,7 +52,7 @@ public class FOG : MonoBehaviour
 		WWWForm form = new WWWForm();
 		form.AddField("source", "unity");
 
-		WWW www = new WWW("http://" + mode + ".freeonlinegames.com/images/" + GetTimestamp() + ".png", form);
+		WWW www = new WWW("https://" + mode + ".freeonlinegames.com/images/" + GetTimestamp() + ".png", form);
 		StartCoroutine(OnReceivedKey(www, callback));
 	}
 
@@ -945,9 +945,9 @@ public class FOG : MonoBehaviour
 			
 			if (json["error"] == null)
 			{
+				user.coins = user.coins + amount;
 				if (callback != null)
 				{
-					user.coins = user.coins + amount;
 					callback(true);
 				}
 			}
