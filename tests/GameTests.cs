@@ -51,6 +51,9 @@ public class GameTests : GameTest
 	public void AFinishKeepsTheBestTimeInPlayerPrefsAndStorage()
 	{
 		StartServer("?userId=1");
+		JSONObject saved = new JSONObject();
+		saved.SetField("level4_Time", new JSONObject(0.05f));
+		Assert.True(Call<bool>(done => FOG.API.Initialise("app", "key", "bike-levels", ok => FOG.API.SaveStorage(saved, s => done(s)))));
 		Load(0);
 		Frames(2);
 		Load(3);
@@ -65,6 +68,12 @@ public class GameTests : GameTest
 		Touch("Finish");
 		Assert.Equal(best, PlayerPrefs.GetFloat("level3Time"));
 		Assert.Equal(best, Call<JSONObject>(done => FOG.API.LoadStorage(j => done(j)))["level3_Time"].n);
+
+		// a slower finish keeps the stored best that has no local copy
+		Load(4);
+		Frames(10);
+		Touch("Finish");
+		Assert.Equal(0.05f, Call<JSONObject>(done => FOG.API.LoadStorage(j => done(j)))["level4_Time"].n);
 	}
 
 	[Fact]
@@ -213,6 +222,7 @@ public class GameTests : GameTest
 	[Fact]
 	public void TranslateSwapsTheFontFitsAndRetranslatesOnEnable()
 	{
+		Language.SwitchLanguage("ZH");
 		GameObject label = new GameObject();
 		GUIText text = label.AddComponent<GUIText>();
 		text.text = "_LEVEL_";
@@ -224,6 +234,12 @@ public class GameTests : GameTest
 		translate.height = 200;
 		translate.retranslatable = true;
 		Frames(1);
+		Assert.Equal("第{X}关", text.text);
+		Assert.Equal(100, text.fontSize);
+
+		Language.SwitchLanguage("EN");
+		label.SetActive(false);
+		label.SetActive(true);
 		Assert.Equal("Level {X}", text.text);
 		Assert.Equal(new object[] { 66, 1.2f }, new object[] { text.fontSize, text.lineSpacing });
 		Assert.Equal(new Vector2(3.3f, 6.6f), text.pixelOffset);
@@ -234,6 +250,13 @@ public class GameTests : GameTest
 		Assert.Equal("第{X}关", text.text);
 		Assert.Equal(100, text.fontSize);
 		Assert.Equal(new Vector2(0, -4), text.pixelOffset);
+
+		// no room even at size 1, and a language table without fonts
+		Translate.fitExternal(text, 1, 1, null, false, false, false, Vector2.zero);
+		Assert.Equal(1, text.fontSize);
+		Language.SwitchLanguage("EN");
+		Translate.myFonts = new UnityScript.Lang.Array();
+		Assert.Equal(Vector4.zero, Translate.swapFont(text));
 	}
 
 	[Fact]

@@ -106,50 +106,50 @@ public class AppleButtonJS : MonoBehaviour
 	    yApple   = yRel*Screen.height;
 	    // The gap is a fraction of screen height even in a horizontal row. For example, 0.01 at
 	    // 768 pixels high gives 7.68 pixels.
-	    xAndroid = !vertical ? xRel*Screen.width + textureApple.width + spacingRel*Screen.height : xRel*Screen.width;
+	    xAndroid = !vertical ? xRel*Screen.width + textureApple.width*scale + spacingRel*Screen.height : xRel*Screen.width;
             // In a horizontal row the second button is shifted by the height difference, so the
             // bottom edges line up.
-            yAndroid = !vertical ? yRel*Screen.height + (textureApple.height - textureAndroid.height) : yRel*Screen.height + textureApple.height + spacingRel*Screen.height;
+            yAndroid = !vertical ? yRel*Screen.height + (textureApple.height*scale - textureAndroid.height*scale) : yRel*Screen.height + textureApple.height*scale + spacingRel*Screen.height;
 	  } else
 	  {
 	    xAndroid = xRel*Screen.width;
 	    yAndroid = yRel*Screen.height;
-	    xApple   = !vertical ? xRel*Screen.width + textureAndroid.width+ spacingRel*Screen.height : xRel*Screen.width;
-	    yApple   = !vertical ? yRel*Screen.height : textureAndroid.height + yRel*Screen.height+ spacingRel*Screen.height;
+	    xApple   = !vertical ? xRel*Screen.width + textureAndroid.width*scale+ spacingRel*Screen.height : xRel*Screen.width;
+	    yApple   = !vertical ? yRel*Screen.height : textureAndroid.height*scale + yRel*Screen.height+ spacingRel*Screen.height;
 	  }
           // Centring replaces the positions worked out above. It is applied only when joint is
           // true.
           if (centreHorizontal)
              if (vertical)
              {
-                 xApple = (Screen.width - textureApple.width)/2;
-                 xAndroid = (Screen.width - textureAndroid.width)/2;
+                 xApple = (Screen.width - textureApple.width*scale)/2;
+                 xAndroid = (Screen.width - textureAndroid.width*scale)/2;
              } else if (appleFirst)
              {
                   // The buttons sit on either side of the midline with a gap of spacingRel of the
                   // width. For example, at 1024 wide with 0.01, the first ends at 506.88 and the
                   // second starts at 517.12.
-                  xApple = Screen.width*(0.5f*(1-spacingRel))-textureApple.width;
+                  xApple = Screen.width*(0.5f*(1-spacingRel))-textureApple.width*scale;
                   xAndroid = Screen.width*(0.5f*(1+spacingRel));
                  
              } else
              {
-                  xAndroid = Screen.width*(0.5f*(1-spacingRel))-textureAndroid.width;
+                  xAndroid = Screen.width*(0.5f*(1-spacingRel))-textureAndroid.width*scale;
                   xApple = Screen.width*(0.5f*(1+spacingRel));  
              }
              if (centreVertical)
                 if (!vertical)
              {
-                 yApple =(Screen.height-textureApple.height)*0.5f;
-                 yAndroid = (Screen.height-textureAndroid.height)*0.5f;
+                 yApple =(Screen.height-textureApple.height*scale)*0.5f;
+                 yAndroid = (Screen.height-textureAndroid.height*scale)*0.5f;
              } else if (appleFirst) 
              {
-                   yApple = (Screen.height*(0.5f*(1-spacingRel))-textureApple.height);
+                   yApple = (Screen.height*(0.5f*(1-spacingRel))-textureApple.height*scale);
                    yAndroid = (Screen.height*(0.5f*(1+spacingRel)));
                    
              } else 
              {
-                   yAndroid = (Screen.height*(0.5f*(1-spacingRel))-textureAndroid.height);
+                   yAndroid = (Screen.height*(0.5f*(1-spacingRel))-textureAndroid.height*scale);
                  yApple = (Screen.height*(0.5f*(1+spacingRel)));
              }  
 	  }

@@ -19,7 +19,7 @@ public class LevelChange : MonoBehaviour
 	/// <summary>
 	/// Scale factors against a 1024x768 design screen, so 2048x1536 gives 2.0 and 2.0.
 	/// </summary>
-	public LevelChange()
+	public void Awake()
     {
         aspectX = (Screen.width / 1024f);
         aspectY = (Screen.height / 768f);
@@ -39,8 +39,8 @@ public class LevelChange : MonoBehaviour
         // throw.
         if (tokens.Length >= 3)
         {
-            pos.x = float.Parse(tokens[1]);
-            pos.y = float.Parse(tokens[2]);
+            pos.x = float.Parse(tokens[1], System.Globalization.CultureInfo.InvariantCulture);
+            pos.y = float.Parse(tokens[2], System.Globalization.CultureInfo.InvariantCulture);
         }
         text.text = tokens[0];
         // "{X}" is replaced by the loaded scene index, so scene 3 shows the label with 3.

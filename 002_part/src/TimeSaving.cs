@@ -218,8 +218,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level1Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level1Time", currentSavedTime);
-				}	//load data?
 					level1Time = PlayerPrefs.GetFloat("level1Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level1_Time", new JSONObject(level1Time));
 					FOG.API.SaveStorage(InitialiseAPI.load_data, new BoolCallback( OnStorageSaved));
@@ -235,8 +235,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level2Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level2Time", currentSavedTime);
-				}	//load data?
 					level2Time = PlayerPrefs.GetFloat("level2Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level2_Time", new JSONObject(level2Time));
 					FOG.API.SaveStorage(InitialiseAPI.load_data, new BoolCallback( OnStorageSaved));
@@ -251,8 +251,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level3Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level3Time", currentSavedTime);
-				}	//load data?
 					level3Time = PlayerPrefs.GetFloat("level3Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level3_Time", new JSONObject(level3Time));
 					
@@ -268,8 +268,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level4Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level4Time", currentSavedTime);
-				}	//load data?
 					level4Time = PlayerPrefs.GetFloat("level4Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level4_Time", new JSONObject(level4Time));
 					
@@ -285,8 +285,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level5Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level5Time", currentSavedTime);
-				}	//load data?
 					level5Time = PlayerPrefs.GetFloat("level5Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level5_Time", new JSONObject(level5Time));
 					
@@ -302,8 +302,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level6Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level6Time", currentSavedTime);
-				}	//load data?
 					level6Time = PlayerPrefs.GetFloat("level6Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level6_Time", new JSONObject(level6Time));
 					
@@ -319,8 +319,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level7Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level7Time", currentSavedTime);
-				}	//load data?
 					level7Time = PlayerPrefs.GetFloat("level7Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level7_Time", new JSONObject(level7Time));
 					
@@ -336,8 +336,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level8Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level8Time", currentSavedTime);
-				}	//load data?
 					level8Time = PlayerPrefs.GetFloat("level8Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level8_Time", new JSONObject(level8Time));
 					
@@ -353,8 +353,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level9Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level9Time", currentSavedTime);
-				}	//load data?
 					level9Time = PlayerPrefs.GetFloat("level9Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level9_Time", new JSONObject(level9Time));
 					
@@ -370,8 +370,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level10Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level10Time", currentSavedTime);
-				}	//load data?
 					level10Time = PlayerPrefs.GetFloat("level10Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level10_Time", new JSONObject(level10Time));
 					
@@ -388,8 +388,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level11Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level11Time", currentSavedTime);
-				}	//load data?
 					level11Time = PlayerPrefs.GetFloat("level11Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level11_Time", new JSONObject(level11Time));
 					
@@ -405,8 +405,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level12Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level12Time", currentSavedTime);
-				}	//load data?
 					level12Time = PlayerPrefs.GetFloat("level12Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level12_Time", new JSONObject(level12Time));
 					
@@ -422,8 +422,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level13Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level13Time", currentSavedTime);
-				}	//load data?
 					level13Time = PlayerPrefs.GetFloat("level13Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level13_Time", new JSONObject(level13Time));
 					
@@ -439,8 +439,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level14Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level14Time", currentSavedTime);
-				}	//load data?
 					level14Time = PlayerPrefs.GetFloat("level14Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level14_Time", new JSONObject(level14Time));
 					
@@ -456,8 +456,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level15Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level15Time", currentSavedTime);
-				}	//load data?
 					level15Time = PlayerPrefs.GetFloat("level15Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level15_Time", new JSONObject(level15Time));
 					
@@ -473,8 +473,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level16Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level16Time", currentSavedTime);
-				}	//load data?
 					level16Time = PlayerPrefs.GetFloat("level16Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level16_Time", new JSONObject(level16Time));
 					
@@ -490,8 +490,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level17Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level17Time", currentSavedTime);
-				}	//load data?
 					level17Time = PlayerPrefs.GetFloat("level17Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level17_Time", new JSONObject(level17Time));
 					
@@ -507,8 +507,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level18Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level18Time", currentSavedTime);
-				}	//load data?
 					level18Time = PlayerPrefs.GetFloat("level18Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level18_Time", new JSONObject(level18Time));
 					
@@ -524,8 +524,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level19Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level19Time", currentSavedTime);
-				}	//load data?
 					level19Time = PlayerPrefs.GetFloat("level19Time");
+				}	//load data?
 					//SAVE
 					InitialiseAPI.load_data.SetField("level19_Time", new JSONObject(level19Time));
 					
@@ -541,8 +541,8 @@ public class TimeSaving : MonoBehaviour
 				if(currentSavedTime < level20Time) //beat previous time so, save new cleared time
 				{
 					PlayerPrefs.SetFloat("level20Time", currentSavedTime);
-				}	//load data?
 					level20Time = PlayerPrefs.GetFloat("level20Time");
+				}	//load data?
 				
 				
 				

@@ -109,7 +109,8 @@ public class Translate : MonoBehaviour
 	
 	public  virtual void OnEnable ()
 	{
-		if (!myText || !retranslatable)
+		// Before Start has stored the originals there is nothing to reset; Start translates.
+		if (!myText || !retranslatable || textEnglish == null)
 			return;
 		LanguageCode oldLanguage = myLanguage;
 		LanguageCode currentLanguage = Language.CurrentLanguage ();
@@ -119,6 +120,9 @@ public class Translate : MonoBehaviour
 			// reset must come before translate, or the lookup would use already-translated text
 			// and the offsets would add up twice.
 			reset ();
+			// The font table is built again for the new language, as in Start.
+			makeFontDB ();
+			myLanguage = currentLanguage;
 			translate ();
 			fit ();
 		}
@@ -165,9 +169,8 @@ public class Translate : MonoBehaviour
 		Vector3 position = text.transform.position;
 		
 		tmpRect = text.GetScreenRect ();
-		// If the text cannot fit even at small sizes, this loop keeps lowering fontSize with no
-		// lower bound.
-		while (widthOnly ? tmpRect.width > width : (heightOnly ? tmpRect.height > height : (tmpRect.width > width || tmpRect.height > height))) {	
+		// If the text cannot fit even at small sizes, the loop stops at font size 1.
+		while (text.fontSize > 1 && (widthOnly ? tmpRect.width > width : (heightOnly ? tmpRect.height > height : (tmpRect.width > width || tmpRect.height > height)))) {	
 			text.fontSize = text.fontSize - 1;
 			tmpRect = text.GetScreenRect ();			
 		}
@@ -309,7 +312,7 @@ public class Translate : MonoBehaviour
 			returnValue = Vector4.zero;
 		} else {
 			i = 0;
-			while (true) {
+			while (i < myFonts.length) {
 				if (Equals (myFonts [i], text.font.fontNames [0])) {
 					break;
 				}

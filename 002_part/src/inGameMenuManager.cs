@@ -28,7 +28,7 @@ public class inGameMenuManager : MonoBehaviour
 		// The children are destroyed before their parent, which removes the mobile controls from
 		// the previous scene.
 		if (GameObject.Find ("MobileControlsManager")) {
-			enumerator = UnityRuntimeServices.GetEnumerator (GameObject.Find ("MobileControlsManager"));
+			enumerator = UnityRuntimeServices.GetEnumerator (GameObject.Find ("MobileControlsManager").transform);
 			while (enumerator.MoveNext ()) {
 				mbcc = (Transform) enumerator.Current;
 				Debug.Log ("here4");

@@ -2,7 +2,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using UnityEngine;
 
 namespace UnityScript.Lang
 {
@@ -22,11 +21,7 @@ namespace UnityScript.Lang
 
 	public static class UnityRuntimeServices
 	{
-		// A GameObject enumerates its transform's children.
-		public static IEnumerator GetEnumerator(object obj)
-		{
-			GameObject g = obj as GameObject;
-			return g != null ? g.transform.GetEnumerator() : ((IEnumerable)obj).GetEnumerator();
-		}
+		// Only what is enumerable can be enumerated (a Transform gives its children; a GameObject can't).
+		public static IEnumerator GetEnumerator(object obj) { return ((IEnumerable)obj).GetEnumerator(); }
 	}
 }
