@@ -34,7 +34,7 @@ public static class Example
 	// The game's resources, and how each scene is built.
 	public static void Register()
 	{
-		Engine.resources = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../002_part/Resources");
+		Engine.resources = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Part/Resources");
 		font = (Font)Resources.Load("Languages/Assets/EN/GameFont");
 		Engine.scenes[0] = MainMenu;
 		for (int level = 1; level <= 20; level++)
