@@ -932,7 +932,7 @@ public class FOG : MonoBehaviour
 		form.AddField("checksum", checksum);
 
 		WWW www = new WWW("http://" + mode + ".freeonlinegames.com/api/3/coins/give", form);
-		StartCoroutine(OnGiveCoins((www), amount, callback));
+		StartCoroutine(OnGiveCoins(www, amount, callback));
 	}
 
 	IEnumerator OnGiveCoins(WWW www, int amount, BoolCallback callback = null)

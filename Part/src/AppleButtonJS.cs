@@ -75,10 +75,10 @@ public class AppleButtonJS : MonoBehaviour
 	public void OnLevelWasLoaded( int level )
 	{
 	    switch (level) {
-	    case (0):
+	    case 0:
 	        showButtons(true);
 	        break;
-	    case (21):
+	    case 21:
 	        showButtons(true);
 	        break;
 	    default:
@@ -95,7 +95,7 @@ public class AppleButtonJS : MonoBehaviour
 	  // scale is the first texture's width (horizontal) or height (vertical) divided by size. For
 	  // example, 200 / 100 gives 2. When size is 0 or less, the inspector scale is kept.
 	  if (size>0)
-	    scale = !vertical ? ((appleFirst) ? textureApple : textureAndroid).width / size : ((appleFirst) ? textureApple : textureAndroid).height  / size;
+	    scale = !vertical ? (appleFirst ? textureApple : textureAndroid).width / size : (appleFirst ? textureApple : textureAndroid).height  / size;
 
 
 	  if (joint)
@@ -167,9 +167,9 @@ public class AppleButtonJS : MonoBehaviour
 	    return;
 	  // An empty override falls back to the shared store link.
 	  if(GUI.Button(new Rect(xApple, yApple, textureApple.width*scale, textureApple.height*scale), textureApple,GUIStyle.none))
-              Application.OpenURL(((string.IsNullOrEmpty(appleURLOverride)) ? appleURL : appleURLOverride));
+              Application.OpenURL(string.IsNullOrEmpty(appleURLOverride) ? appleURL : appleURLOverride);
 
 	  if(GUI.Button(new Rect(xAndroid, yAndroid, textureAndroid.width*scale,textureAndroid.height*scale), textureAndroid,GUIStyle.none))
-              Application.OpenURL(((string.IsNullOrEmpty(androidURLOverride)) ? androidURL : androidURLOverride));
+              Application.OpenURL(string.IsNullOrEmpty(androidURLOverride) ? androidURL : androidURLOverride);
 	}
 }

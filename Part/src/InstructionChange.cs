@@ -27,10 +27,10 @@ public class InstructionChange : MonoBehaviour
 		btnEnabled = false;
 		instruction = (GUITexture) gameObject.GetComponent (typeof(GUITexture));
 		if (instruction)
-			((UnityEngine.Behaviour) instruction).enabled = btnEnabled;
+			instruction.enabled = btnEnabled;
 		instructionText = (GUIText) gameObject.GetComponent (typeof(GUIText));
 		if (instructionText)
-			((UnityEngine.Behaviour) instructionText).enabled = btnEnabled;
+			instructionText.enabled = btnEnabled;
 	}
 	
 	// Update is called once per frame
@@ -40,8 +40,8 @@ public class InstructionChange : MonoBehaviour
 		if (!btnEnabled || LevelChange.levelEnd)
 			return ;
 		if (Application.loadedLevel != 1) {
-			((UnityEngine.Behaviour) instruction).enabled = false;
-			((UnityEngine.Behaviour) instructionText).enabled = false;
+			instruction.enabled = false;
+			instructionText.enabled = false;
 		}
 	}
 	
@@ -51,8 +51,8 @@ public class InstructionChange : MonoBehaviour
 	public static  void onWin ()
 	{
 		if (instruction)
-			((UnityEngine.Behaviour) instruction).enabled = false;
+			instruction.enabled = false;
 		if (instructionText)
-			((UnityEngine.Behaviour) instructionText).enabled = false;
+			instructionText.enabled = false;
 	}
 }

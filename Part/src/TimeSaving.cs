@@ -201,10 +201,9 @@ public class TimeSaving : MonoBehaviour
 	public void Update ()
 	{
 		
-		bool TF = true;
 		if(!BodyTriggerJS.finish)
 			runOnce = true;	
-		if ( runOnce == TF && BodyTriggerJS.finish )
+		if ( runOnce && BodyTriggerJS.finish )
 		{
 		int scene = Application.loadedLevel;
 			
@@ -553,7 +552,7 @@ public class TimeSaving : MonoBehaviour
 				//write to text - messy
 				Motorcycle_ControllerJS.displayTotalTime = GameObject.Find("EndScoreText").GetComponent(typeof(GUIText)) as GUIText;
 				var _time = totalSavedTime.ToString("00.00", System.Globalization.CultureInfo.InvariantCulture);
-				var _seconds = _time.Split("."[0]); 
+				var _seconds = _time.Split('.'); 
 				
 				Motorcycle_ControllerJS.displayTotalTime.text = Language.Get("_SCORE_TOTAL_");
 				Motorcycle_ControllerJS.displayTotalTime.text = Motorcycle_ControllerJS.displayTotalTime.text.Replace("{X}",_seconds[0]);

@@ -71,8 +71,6 @@ public class Translate : MonoBehaviour
 		
 		makeFontDB ();
 		
-		Rect rect = myText.GetScreenRect ();
-		
 		getDimensions ();
 		
 		myPosition = myText.transform.position;
@@ -112,7 +110,6 @@ public class Translate : MonoBehaviour
 		// Before Start has stored the originals there is nothing to reset; Start translates.
 		if (!myText || !retranslatable || textEnglish == null)
 			return;
-		LanguageCode oldLanguage = myLanguage;
 		LanguageCode currentLanguage = Language.CurrentLanguage ();
 		// Retranslates when the language changed or when the shown text no longer matches the
 		// translation of the stored original.
@@ -163,12 +160,7 @@ public class Translate : MonoBehaviour
 		
 		Vector4 changedFont = swapFont (text);
 		float previousSize = text.fontSize;
-		Rect tmpRect;
-		Rect rect = text.GetScreenRect ();
-		
-		Vector3 position = text.transform.position;
-		
-		tmpRect = text.GetScreenRect ();
+		Rect tmpRect = text.GetScreenRect ();
 		// If the text cannot fit even at small sizes, the loop stops at font size 1.
 		while (text.fontSize > 1 && (widthOnly ? tmpRect.width > width : (heightOnly ? tmpRect.height > height : (tmpRect.width > width || tmpRect.height > height)))) {	
 			text.fontSize = text.fontSize - 1;

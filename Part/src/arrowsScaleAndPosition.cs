@@ -31,27 +31,23 @@ public class arrowsScaleAndPosition : MonoBehaviour
 	public void rePositionAndScale()
     {
         {
-            int scaledX = posX*Screen.width/1024;
             Rect inset = this.guiTexture.pixelInset;
-            inset.x = ((float)scaledX);
+            inset.x = posX*Screen.width/1024;
             this.guiTexture.pixelInset = inset;
         }
         {
-            int scaledY = posY*Screen.height/768;
             Rect inset = this.guiTexture.pixelInset;
-            inset.y = ((float)scaledY);
+            inset.y = posY*Screen.height/768;
             this.guiTexture.pixelInset = inset;
         }
         {
-            int scaledWidth = width*Screen.width/1024;
             Rect inset = this.guiTexture.pixelInset;
-            inset.width = ((float)scaledWidth);
+            inset.width = width*Screen.width/1024;
             this.guiTexture.pixelInset = inset;
         }
         {
-            int scaledHeight = height*Screen.height/768;
             Rect inset = this.guiTexture.pixelInset;
-            inset.height = ((float)scaledHeight);
+            inset.height = height*Screen.height/768;
             this.guiTexture.pixelInset = inset;
         }
     }

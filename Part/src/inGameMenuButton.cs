@@ -21,17 +21,15 @@ public class inGameMenuButton : MonoBehaviour
 	{
 		// A mouse release or any current touch over the texture triggers the action, at most once
 		// per frame.
-		GUITexture Tex = (GUITexture) gameObject.GetComponent (typeof(GUITexture));
-		if (!Tex)
+		GUITexture texture = (GUITexture) gameObject.GetComponent (typeof(GUITexture));
+		if (!texture)
 			return;
 		
-		if (Input.GetMouseButtonUp (0) && Tex.HitTest (Input.mousePosition)) {
+		if (Input.GetMouseButtonUp (0) && texture.HitTest (Input.mousePosition)) {
 			trigger ();
 		} else {
-			int i = 0;
-			Touch[] touches = Input.touches;
-			for (int count = touches.Length; i < count; i++) {
-				if (Tex.HitTest (touches [i].position)) {
+			foreach (Touch touch in Input.touches) {
+				if (texture.HitTest (touch.position)) {
 					trigger ();
 					break;
 				}

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using UnityScript;
 using UnityScript.Lang;
 using UnityEngine;
@@ -22,17 +21,13 @@ public class inGameMenuManager : MonoBehaviour
 		// loops back to scene 1.
 		if (Application.loadedLevel == 20)
 			((GUITexture) GameObject.Find ("nextLevel").GetComponent (typeof(GUITexture))).texture = firstLevel;
-		Transform mbcc;
-		IEnumerator enumerator;
 		
 		// The children are destroyed before their parent, which removes the mobile controls from
 		// the previous scene.
 		if (GameObject.Find ("MobileControlsManager")) {
-			enumerator = UnityRuntimeServices.GetEnumerator (GameObject.Find ("MobileControlsManager").transform);
-			while (enumerator.MoveNext ()) {
-				mbcc = (Transform) enumerator.Current;
+			foreach (Transform mobileControl in GameObject.Find ("MobileControlsManager").transform) {
 				Debug.Log ("here4");
-				UnityEngine.Object.Destroy (mbcc.gameObject);
+				UnityEngine.Object.Destroy (mobileControl.gameObject);
 			}
 			UnityEngine.Object.Destroy (GameObject.Find ("MobileControlsManager"));
 		}

@@ -9,15 +9,13 @@ public class menu_bg_resize : MonoBehaviour
 	public void Start()
     {
         {
-            int screenWidth = Screen.width;
             Rect inset = ((GUITexture)gameObject.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.width = ((float)screenWidth);
+            inset.width = Screen.width;
             ((GUITexture)gameObject.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int screenHeight = Screen.height;
             Rect inset = ((GUITexture)gameObject.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.height = ((float)screenHeight);
+            inset.height = Screen.height;
             ((GUITexture)gameObject.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
     }

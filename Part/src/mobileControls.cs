@@ -51,26 +51,6 @@ public class mobileControls : MonoBehaviour
     int ratioUndoYPos;
     int ratioUndoXPos;
 
-	public mobileControls()
-    {
-        standardWidthSizeBrackeAndThrottle = 110;
-        standardHeightSizeThrottle = 120;
-        standardHeightSizeBracke = 120;
-        standardUndoSize = 95;
-        standardUndoYPos = 670.9f;
-        standardUndoXPos = 908.6f;
-        standardUpArrowYPos = 150;
-        standardUpArrowXPos = 90;
-        standardxPosBracke = 878.6f;
-        standardxPosThrottle = 878.6f;
-        standardyPosBracke = 150;
-        standardyPosThrottle = 20;
-        standardSizeArrows = 120;
-        standardxPosLeftArrows = 15;
-        standardxPosRightArrows = 170;
-        standardyPosArrows = 22;
-    }
-
 	/// <summary>
 	/// Every control reference must be set before this runs, or SetActive on a null reference
 	/// throws.
@@ -120,195 +100,161 @@ public class mobileControls : MonoBehaviour
         rationXPosLeftArrow = Screen.width*standardxPosLeftArrows/1024;
         rationXPosRightArrow = Screen.width*standardxPosRightArrows/1024;
         {
-            int value = ratioXsize;
             Rect inset = ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.width = ((float)value);
+            inset.width = ratioXsize;
             ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioYsize;
             Rect inset = ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.height = ((float)value);
+            inset.height = ratioYsize;
             ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioYPosThrottle;
             Rect inset = ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.y = ((float)value);
+            inset.y = ratioYPosThrottle;
             ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioXsize;
             Rect inset = ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.width = ((float)value);
+            inset.width = ratioXsize;
             ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioYsizeBrake;
             Rect inset = ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.height = ((float)value);
+            inset.height = ratioYsizeBrake;
             ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = rationXposThrottle;
             Rect inset = ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.x = ((float)value);
+            inset.x = rationXposThrottle;
             ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = rationXposBracke;
             Rect inset = ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.x = ((float)value);
+            inset.x = rationXposBracke;
             ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioYposBrake;
             Rect inset = ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.y = ((float)value);
+            inset.y = ratioYposBrake;
             ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioSizeArrows;
             Rect inset = ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.width = ((float)value);
+            inset.width = ratioSizeArrows;
             ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioSizeArrows;
             Rect inset = ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.height = ((float)value);
+            inset.height = ratioSizeArrows;
             ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioXPositionUpArrow;
             Rect inset = ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.x = ((float)value);
+            inset.x = ratioXPositionUpArrow;
             ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioYPositionUpArrow;
             Rect inset = ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.y = ((float)value);
+            inset.y = ratioYPositionUpArrow;
             ((GUITexture)ollie.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioSizeArrows;
             Rect inset = ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.width = ((float)value);
+            inset.width = ratioSizeArrows;
             ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioSizeArrows;
             Rect inset = ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.height = ((float)value);
+            inset.height = ratioSizeArrows;
             ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioSizeArrows;
             Rect inset = ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.width = ((float)value);
+            inset.width = ratioSizeArrows;
             ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioSizeArrows;
             Rect inset = ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.height = ((float)value);
+            inset.height = ratioSizeArrows;
             ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = rationXPosLeftArrow;
             Rect inset = ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.x = ((float)value);
+            inset.x = rationXPosLeftArrow;
             ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = rationXPosRightArrow;
             Rect inset = ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.x = ((float)value);
+            inset.x = rationXPosRightArrow;
             ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = rationYPosArrows;
             Rect inset = ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.y = ((float)value);
+            inset.y = rationYPosArrows;
             ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = rationYPosArrows;
             Rect inset = ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.y = ((float)value);
+            inset.y = rationYPosArrows;
             ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioUndoSize;
             Rect inset = ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.height = ((float)value);
+            inset.height = ratioUndoSize;
             ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioUndoSize;
             Rect inset = ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.width = ((float)value);
+            inset.width = ratioUndoSize;
             ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         // At 768 px height 670.9 becomes 670; the cast truncates the fraction.
         ratioUndoYPos = (int)(Screen.height*standardUndoYPos/768);
         ratioUndoXPos = (int)(Screen.width*standardUndoXPos/1024);
         {
-            int value = ratioUndoXPos;
             Rect inset = ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.x = ((float)value);
+            inset.x = ratioUndoXPos;
             ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioUndoYPos;
             Rect inset = ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.y = ((float)value);
+            inset.y = ratioUndoYPos;
             ((GUITexture)undo.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
             // The exit button shares the undo X position and size, sitting at the same spot.
-            int value = ratioUndoXPos;
             Rect inset = ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.x = ((float)value);
-            ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset = inset;
-        }
-        float exitPosY;
-        // Kept as a float, so unlike undo Y the fraction is not truncated.
-        exitPosY = (Screen.height*670.9f/768);
-        {
-            float value = exitPosY;
-            Rect inset = ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.y = ((float)value);
+            inset.x = ratioUndoXPos;
             ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioUndoSize;
+            // Kept as a float, so unlike undo Y the fraction is not truncated.
             Rect inset = ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.height = ((float)value);
+            inset.y = Screen.height*standardUndoYPos/768;
             ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
-            int value = ratioUndoSize;
             Rect inset = ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.width = ((float)value);
+            inset.height = ratioUndoSize;
+            ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset = inset;
+        }
+        {
+            Rect inset = ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset;
+            inset.width = ratioUndoSize;
             ((GUITexture)exit.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         ((GUITexture)exit.GetComponent(typeof(GUITexture))).enabled = false;
         {
-            int value = Screen.width/2;
             Vector2 offset = ((GUIText)exit.GetComponent(typeof(GUIText))).pixelOffset;
-            offset.x = ((float)value);
+            offset.x = Screen.width/2;
             ((GUIText)exit.GetComponent(typeof(GUIText))).pixelOffset = offset;
         }
-        float arrowsY;
-        // Read after the left arrow inset was set above, so this uses the scaled Y; moving this
-        // earlier would take the authored value.
-        arrowsY = ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset.y;
         {
-            float value = arrowsY;
+            // Read after the left arrow inset was set above, so this uses the scaled Y; moving this
+            // earlier would take the authored value.
             Vector2 offset = ((GUIText)exit.GetComponent(typeof(GUIText))).pixelOffset;
-            offset.y = ((float)value);
+            offset.y = ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset.y;
             ((GUIText)exit.GetComponent(typeof(GUIText))).pixelOffset = offset;
         }
     }

@@ -19,7 +19,7 @@ public class musicControlJS : MonoBehaviour
 	
 	// ========= METHODS: =========
 	
-	public musicControlJS () : base()
+	public musicControlJS ()
 	{
 		TRIGGER_TIMEOUT = 0.5F;
 	}
@@ -54,13 +54,11 @@ public class musicControlJS : MonoBehaviour
 		if (!contr.doControl)
 			return ;
 		
-		int i = 0;
-		Touch[] touches = Input.touches;
-		for (int count = touches.Length; i < count; i++) {
+		foreach (Touch touch in Input.touches) {
 			// Stationary touches also count, so a held finger toggles again every 0.5 seconds.
-			if (touches [i].phase == TouchPhase.Began || touches [i].phase == TouchPhase.Stationary) {
+			if (touch.phase == TouchPhase.Began || touch.phase == TouchPhase.Stationary) {
 				
-				if (((GUITexture) gameObject.GetComponent (typeof(GUITexture))).HitTest (touches [i].position))
+				if (((GUITexture) gameObject.GetComponent (typeof(GUITexture))).HitTest (touch.position))
 					triggerSound ();
 			}
 		}

@@ -1,5 +1,4 @@
 // Stand-in for UnityScript's runtime library (part of the Unity engine, not here): only what this game calls.
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 
@@ -17,11 +16,5 @@ namespace UnityScript.Lang
 	public static class UnityBuiltins
 	{
 		public static float parseFloat(string value) { return float.Parse(value, CultureInfo.InvariantCulture); }
-	}
-
-	public static class UnityRuntimeServices
-	{
-		// Only what is enumerable can be enumerated (a Transform gives its children; a GameObject can't).
-		public static IEnumerator GetEnumerator(object obj) { return ((IEnumerable)obj).GetEnumerator(); }
 	}
 }
