@@ -38,12 +38,12 @@ public class mobileControls : MonoBehaviour
     int ratioYsize;
     int ratioYsizeBrake;
     int ratioYposBrake;
-    int rationXposThrottle;
-    int rationXposBracke;
+    int ratioXposThrottle;
+    int ratioXposBracke;
     int ratioSizeArrows;
-    int rationYPosArrows;
-    int rationXPosLeftArrow;
-    int rationXPosRightArrow;
+    int ratioYPosArrows;
+    int ratioXPosLeftArrow;
+    int ratioXPosRightArrow;
     int ratioYPositionUpArrow;
     int ratioXPositionUpArrow;
     int ratioYPosThrottle;
@@ -84,7 +84,7 @@ public class mobileControls : MonoBehaviour
         // Each design value is scaled as screen size * value / design size in integer math; arrows
         // of 120 on a 1280 px width become 150.
         ratioSizeArrows = Screen.width*standardSizeArrows/1024;
-        rationYPosArrows = Screen.height*standardyPosArrows/768;
+        ratioYPosArrows = Screen.height*standardyPosArrows/768;
         ratioYposBrake = Screen.height*standardyPosBracke/768;
         ratioYPositionUpArrow = Screen.height*standardUpArrowYPos/768;
         ratioXPositionUpArrow = Screen.width*standardUpArrowXPos/1024;
@@ -95,10 +95,10 @@ public class mobileControls : MonoBehaviour
         ratioXsize = Screen.width*standardWidthSizeBrackeAndThrottle/1024;
         ratioYsize = Screen.height*standardHeightSizeThrottle/768;
         ratioYsizeBrake = Screen.height*standardHeightSizeBracke/768;
-        rationXposThrottle = (int)(Screen.width*standardxPosThrottle/1024);
-        rationXposBracke = (int)(Screen.width*standardxPosBracke/1024);
-        rationXPosLeftArrow = Screen.width*standardxPosLeftArrows/1024;
-        rationXPosRightArrow = Screen.width*standardxPosRightArrows/1024;
+        ratioXposThrottle = (int)(Screen.width*standardxPosThrottle/1024);
+        ratioXposBracke = (int)(Screen.width*standardxPosBracke/1024);
+        ratioXPosLeftArrow = Screen.width*standardxPosLeftArrows/1024;
+        ratioXPosRightArrow = Screen.width*standardxPosRightArrows/1024;
         {
             Rect inset = ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset;
             inset.width = ratioXsize;
@@ -126,12 +126,12 @@ public class mobileControls : MonoBehaviour
         }
         {
             Rect inset = ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.x = rationXposThrottle;
+            inset.x = ratioXposThrottle;
             ((GUITexture)throttle.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
             Rect inset = ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.x = rationXposBracke;
+            inset.x = ratioXposBracke;
             ((GUITexture)bracke.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
@@ -181,22 +181,22 @@ public class mobileControls : MonoBehaviour
         }
         {
             Rect inset = ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.x = rationXPosLeftArrow;
+            inset.x = ratioXPosLeftArrow;
             ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
             Rect inset = ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.x = rationXPosRightArrow;
+            inset.x = ratioXPosRightArrow;
             ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
             Rect inset = ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.y = rationYPosArrows;
+            inset.y = ratioYPosArrows;
             ((GUITexture)right.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {
             Rect inset = ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset;
-            inset.y = rationYPosArrows;
+            inset.y = ratioYPosArrows;
             ((GUITexture)left.GetComponent(typeof(GUITexture))).pixelInset = inset;
         }
         {

@@ -47,11 +47,11 @@ public class musicControlJS : MonoBehaviour
 			return ;
 		if (Input.GetKey (KeyCode.M))
 			triggerSound ();
-		Motorcycle_ControllerJS contr = (Motorcycle_ControllerJS) GameObject.Find ("Motorcycle")
+		Motorcycle_ControllerJS controller = (Motorcycle_ControllerJS) GameObject.Find ("Motorcycle")
 		                                                    .GetComponent (typeof(Motorcycle_ControllerJS));
 		// Touch and mouse toggling only works while the motorcycle accepts control; the M key does
 		// not need that.
-		if (!contr.doControl)
+		if (!controller.doControl)
 			return ;
 		
 		foreach (Touch touch in Input.touches) {
