@@ -47,7 +47,6 @@ public class Translate : MonoBehaviour
 	{
 		mustFit = true;
 		modelText = string.Empty;
-		textOffset = Vector2.zero;
 	}
 	
 	// Use this for initialization

@@ -13,10 +13,6 @@ public class UnifyFont : MonoBehaviour
 	
 	// ========= METHODS: =========
 	
-	public UnifyFont ()
-	{
-	}
-	
 	// Use this for initialization
 	public  virtual void Start ()
 	{
